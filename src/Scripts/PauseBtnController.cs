@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
 
-public class PauseBtnController : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+public class PauseBtnController : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
 {
     private Button myButton;
     private Image buttonImage;
