@@ -8,12 +8,6 @@ public class JobTests : World
 {
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
-    // Into level 4, the first play level, from the checkpoint before it.
-    static string PlayLevel(params int[] upgrades)
-    {
-        return Continue(3, upgrades) + Play("K", "wait 3.1");
-    }
-
     [Fact]
     public void MenuPlaysMusicOffersNoContinueAndScrollsItsBackground()
     {
@@ -34,7 +28,7 @@ public class JobTests : World
     {
         SaveSystem.SaveGame(3, new[] { 1, 1, 1 });
         Start();
-        Play("show", "click newGameBtn", "wait 1.5");
+        Assert.Contains("Deleting Save File From", Play("show", "click newGameBtn", "wait 1.5"));
 
         SaveSystem.SaveData save = SaveSystem.LoadGame();
         Assert.Equal(1, save.lastCheckpoint);

@@ -40,6 +40,12 @@ public abstract class World
         return Start() + Play("show", "click continueBtn", "wait 3.1");
     }
 
+    // Into level 4, the first play level, from the checkpoint before it.
+    protected static string PlayLevel(params int[] upgrades)
+    {
+        return Continue(3, upgrades) + Play("K", "wait 3.1");
+    }
+
     protected static string Play(params string[] commands)
     {
         return Capture(() =>
@@ -76,7 +82,7 @@ public abstract class World
 
     protected static Vector2 PlayerAt() { return Find<PlayerController>().transform.position; }
 
-    static string Capture(Action run)
+    protected static string Capture(Action run)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
