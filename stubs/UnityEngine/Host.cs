@@ -25,8 +25,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, Return, UpArrow, DownArrow, LeftArrow, RightArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        None, Space, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, A, C, D, E, K, P, S, W, X, Z
     }
 
     public static class Input
@@ -94,7 +93,6 @@ namespace UnityEngine
                     case WaitForSeconds _: return Time.s_Time >= m_ResumeAt;
                     case WaitForSecondsRealtime _: return Time.s_Realtime >= m_ResumeAt;
                     case Coroutine c: return c.m_Done;
-                    case AsyncOperation op: return op.isDone;
                     default: return Time.s_FrameCount > m_YieldFrame;
                 }
             }
