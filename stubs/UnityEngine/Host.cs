@@ -222,15 +222,9 @@ namespace UnityEngine
             Input.s_Down.Clear();
         }
 
-        static List<Behaviour> Live()
-        {
-            return World.s_Objects.Where(go => go.InPlay && go.activeInHierarchy)
-                .SelectMany(go => go.m_Components.OfType<Behaviour>()).ToList();
-        }
-
         static void RunStarts()
         {
-            foreach (Behaviour b in Live())
+            foreach (Behaviour b in World.Live<Behaviour>())
             {
                 if (b.isActiveAndEnabled && !b.m_Started)
                 {
@@ -242,7 +236,7 @@ namespace UnityEngine
 
         static void Call(string message)
         {
-            foreach (Behaviour b in Live())
+            foreach (Behaviour b in World.Live<Behaviour>())
             {
                 if (b.isActiveAndEnabled && b.m_Started)
                 {
@@ -254,7 +248,7 @@ namespace UnityEngine
         // The pointer enters, leaves or clicks the active object of that name.
         public static bool Point(string action, string objectName)
         {
-            GameObject target = World.s_Objects.LastOrDefault(go => go.InPlay && go.activeInHierarchy && go.name == objectName);
+            GameObject target = World.Active().LastOrDefault(go => go.name == objectName);
             if (target == null)
             {
                 return false;

@@ -54,8 +54,7 @@ namespace UnityEngine
 
         static List<CircleCollider2D> Colliders()
         {
-            return World.s_Objects.Where(go => go.InPlay && go.activeInHierarchy)
-                .SelectMany(go => go.m_Components.OfType<CircleCollider2D>()).Where(c => c.enabled).ToList();
+            return World.Live<CircleCollider2D>().Where(c => c.enabled).ToList();
         }
 
         // The nearest collider on a layer in the mask that the ray meets.
@@ -84,8 +83,7 @@ namespace UnityEngine
 
         internal static void Step(float deltaTime)
         {
-            foreach (Rigidbody2D body in World.s_Objects.Where(go => go.InPlay && go.activeInHierarchy)
-                .SelectMany(go => go.m_Components.OfType<Rigidbody2D>()).ToList())
+            foreach (Rigidbody2D body in World.Live<Rigidbody2D>())
             {
                 body.position += body.velocity * deltaTime;
             }
