@@ -15,7 +15,8 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene("MenuScene");
-        Host.Run(0);
+        // The frame that loads MenuScene, then its first frame: what the player first sees.
+        Host.Run(2 * Host.FrameTime);
         string line;
         while (!Host.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -55,6 +56,11 @@ public static class Program
         else if (words.Length == 1 && words[0] == "show")
         {
             Console.WriteLine("Scene " + SceneManager.GetActiveScene().name);
+            if (AudioManager.instance != null)
+            {
+                AudioSource music = AudioManager.instance.GetComponent<AudioSource>();
+                Console.WriteLine($"Music: {music.clip.name} (volume {music.volume:0.##}, pitch {music.pitch:0.##})");
+            }
             foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
             {
                 Show(root.transform, 1);
@@ -109,6 +115,10 @@ public static class Program
         if (item.GetComponent<Collider2D>() != null || item.GetComponent<SpriteRenderer>() != null)
         {
             seen.Add("at " + (Vector2)item.position);
+        }
+        if (item.localScale.x != 1f)
+        {
+            seen.Add($"scale {item.localScale.x:0.##}");
         }
         Console.WriteLine(new string(' ', depth * 2) + item.name + (seen.Count > 0 ? ": " + string.Join(", ", seen) : ""));
         for (int i = 0; i < item.childCount; i++)

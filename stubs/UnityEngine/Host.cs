@@ -254,12 +254,9 @@ namespace UnityEngine
                 return false;
             }
             PointerEventData data = new PointerEventData();
-            foreach (Behaviour b in target.m_Components.OfType<Behaviour>().ToList())
+            // The active handlers are gathered before any is called, as the event system does.
+            foreach (Behaviour b in target.m_Components.OfType<Behaviour>().Where(b => b.isActiveAndEnabled).ToList())
             {
-                if (!b.isActiveAndEnabled)
-                {
-                    continue;
-                }
                 try
                 {
                     if (action == "hover" && b is IPointerEnterHandler enter)

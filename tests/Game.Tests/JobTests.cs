@@ -119,7 +119,7 @@ public class JobTests : World
         string panel = Show();
         Assert.Contains("SurgeCount: \"x1\"", panel);
         Assert.Contains("DriftCount: \"x0\"", panel);
-        Play("click DriftBtn", "wait 0.5");
+        Assert.Contains("Sound: click", Play("click DriftBtn", "wait 0.5"));
 
         Assert.Equal(new[] { 1, 1, 0 }, SaveSystem.LoadGame().upgrades);
         Assert.Equal("x1", Find<ConversationScript>().chronoDriftText.text);
