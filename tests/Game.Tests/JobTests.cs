@@ -91,13 +91,14 @@ public class JobTests : World
     public void StoryLevelTypesItsLinesWithPortraitsThenLoadsTheNextLevel()
     {
         Start();
-        Play("show", "click newGameBtn", "wait 3.1");
+        Play("show", "click newGameBtn", "wait 3.1", "Space");
         Assert.Contains("GameSaved(Clone): alpha", Show());
 
         Assert.Contains("Sound: typing", Play("wait 2.1"));
         string typing = Show();
         Assert.Contains("Unknown: image Unknown", typing);
         Assert.DoesNotContain("\"Steve... can you hear me?\"", typing);
+        Play("Space");
         Assert.DoesNotContain("GameSaved", Play("wait 2.2", "show"));
 
         Play("Space", "Space");

@@ -33,6 +33,7 @@ public class ConversationScript : MonoBehaviour
     private int currentLineIndex = 0;  // Tracks the current line
     private float typingSpeed = 0.1f;  // Speed of text typing effect
     private bool isTyping = false;     // Indicates if the text is currently typing
+    private Coroutine typingCoroutine; // The line being typed
     private bool conversationComplete = false; // Tracks if the conversation is over
 
     void Start()
@@ -98,12 +99,12 @@ public class ConversationScript : MonoBehaviour
     void Update()
     {
         // Detect player input (Spacebar)
-        if (!isUpgradesActive && !conversationComplete && Input.GetKeyDown(KeyCode.Space))
+        if (currentLineIndex > 0 && !isUpgradesActive && !conversationComplete && Input.GetKeyDown(KeyCode.Space))
         {
             if (isTyping)
             {
                 // Finish the current line immediately
-                StopAllCoroutines();
+                StopCoroutine(typingCoroutine);
                 chatboxText.text = conversationList[currentLineIndex - 1].Value; 
                 isTyping = false;
                 continuePrompt.gameObject.SetActive(true);
@@ -137,7 +138,7 @@ public class ConversationScript : MonoBehaviour
             SetCurrentUpgrades();
             showUpgradesUI();
         } else {
-            StartCoroutine(TypeText(line.Value));
+            typingCoroutine = StartCoroutine(TypeText(line.Value));
         }
         
         currentLineIndex++;
