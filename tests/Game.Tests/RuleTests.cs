@@ -31,6 +31,18 @@ public class RuleTests : World
     }
 
     [Fact]
+    public void TwoEnemiesTouchingTheTutorialPlayerAtOnceCostHealthOnce()
+    {
+        Continue(2);
+        GameObject enemy = Named("Enemy");
+        Object.Instantiate(enemy, enemy.transform.position, Quaternion.identity, enemy.transform.parent);
+        Find<PlayerControllerTutorial>().transform.position = enemy.transform.position;
+
+        Play("wait 1");
+        Assert.Equal(66f, PlayerPrefs.GetFloat("PlayerHealth", 0f));
+    }
+
+    [Fact]
     public void UpgradesChangeTheEnergyRates()
     {
         PlayLevel(1, 1, 0);

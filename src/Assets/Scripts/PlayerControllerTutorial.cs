@@ -59,6 +59,7 @@ public class PlayerControllerTutorial : MonoBehaviour
     private bool freezeUnlocked = false;
 
     private TutorialChatController tutorialChatController;
+    private bool hasPlayedCollisionSound = false;
     
     public void unlockMovement() {movementUnlocked = true;}
     public void unlockDrift() {driftUnlocked = true;}
@@ -272,8 +273,9 @@ public class PlayerControllerTutorial : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision) 
     {
-        if(collision.gameObject.tag == "Enemy")
+        if(!hasPlayedCollisionSound && collision.gameObject.tag == "Enemy")
         {
+            hasPlayedCollisionSound = true;
             AudioManager.Instance.PlaySoundEffect(dieSound);
             StartCoroutine(playerHit());
         }
