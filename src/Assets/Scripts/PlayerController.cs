@@ -278,6 +278,7 @@ public class PlayerController : MonoBehaviour
         timeStop = true;
 
         animator.SetTrigger("teleportAway");
+        yield return null; // Let the animator enter the triggered state
 
         // Wait for the animation to finish playing (use real-time wait)
         AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
@@ -292,6 +293,7 @@ public class PlayerController : MonoBehaviour
     {
         timeStop = true;
         animator.SetTrigger("isDead");
+        yield return null; // Let the animator enter the triggered state
 
         // Wait for the animation to finish playing
         AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);

@@ -286,6 +286,7 @@ public class PlayerControllerTutorial : MonoBehaviour
         timeStop = true;
 
         animator.SetTrigger("teleportAway");
+        yield return null; // Let the animator enter the triggered state
 
         // Wait for the animation to finish playing (use real-time wait)
         AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
@@ -300,6 +301,7 @@ public class PlayerControllerTutorial : MonoBehaviour
     {
         timeStop = true;
         animator.SetTrigger("isDead");
+        yield return null; // Let the animator enter the triggered state
 
         // Wait for the animation to finish playing
         AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
