@@ -26,16 +26,16 @@ public class MenuButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 
     void Update() {
         // If there is a save and "continue" button is disabled, enable it. Vice versa.
-        bool checker = GameManager.instance.GetCheckpoint() > 1;
+        bool hasSave = GameManager.instance.GetCheckpoint() > 1;
         if (myButton.name == "newGameBtn") {
             EnableButton();
         }
         if (myButton.name == "continueBtn") {
-            if (checker && !buttonEnabled) {
+            if (hasSave && !buttonEnabled) {
                 EnableButton();
                 buttonEnabled = true;
             }
-            else if (!checker && buttonEnabled) {
+            else if (!hasSave && buttonEnabled) {
                 DisableButton();
                 buttonEnabled = false;
             }
