@@ -141,13 +141,13 @@ public class PlayerController : MonoBehaviour
 
         if (timeMode == -1) // Speed Mode
         {
-            UpdateEnergy(-(energyDecreaseRate + (float)currentUpgrades[1] * 3)); // Speed Mode drains energy quickly
+            UpdateEnergy(-(energyDecreaseRate + currentUpgrades[1] * 3)); // Speed Mode drains energy quickly
             TimeEventManager.ChangeTime(-1);
             AudioManager.Instance.pitchMusic(0.9f);
         }
         else if (timeMode == 1) // Normal Mode
         {
-            UpdateEnergy(energyIncreaseRate + (float)currentUpgrades[0] * 3); // Normal Mode gains energy
+            UpdateEnergy(energyIncreaseRate + currentUpgrades[0] * 3); // Normal Mode gains energy
             TimeEventManager.ChangeTime(1);
             AudioManager.Instance.pitchMusic(1.05f);
         }
@@ -221,7 +221,7 @@ public class PlayerController : MonoBehaviour
             AudioManager.Instance.volumeMusic(0.08f);
         }
 
-        float effectiveDuration = delayBeforeSpeedMode + (float)currentUpgrades[2] * 0.5f;
+        float effectiveDuration = delayBeforeSpeedMode + currentUpgrades[2] * 0.5f;
         float depletionRate = maxEnergy / effectiveDuration;
         float freezeTimeLeft = effectiveDuration;
 

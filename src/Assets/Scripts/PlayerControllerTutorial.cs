@@ -168,13 +168,13 @@ public class PlayerControllerTutorial : MonoBehaviour
 
         if (timeMode == -1) // Speed Mode
         {
-            UpdateEnergy(-(energyDecreaseRate + (float)currentUpgrades[1] * 3)); // Speed Mode drains energy quickly
+            UpdateEnergy(-(energyDecreaseRate + currentUpgrades[1] * 3)); // Speed Mode drains energy quickly
             TimeEventManager.ChangeTime(-1);
             AudioManager.Instance.pitchMusic(0.9f);
         }
         else if (timeMode == 1) // Normal Mode
         {
-            UpdateEnergy(energyIncreaseRate + (float)currentUpgrades[0] * 3); // Normal Mode gains energy
+            UpdateEnergy(energyIncreaseRate + currentUpgrades[0] * 3); // Normal Mode gains energy
             TimeEventManager.ChangeTime(1);
             AudioManager.Instance.pitchMusic(1.05f);
         }
@@ -238,8 +238,8 @@ public class PlayerControllerTutorial : MonoBehaviour
             AudioManager.Instance.volumeMusic(0.08f);
         }
 
-        float effectiveDuration = delayBeforeSpeedMode + (float)currentUpgrades[2] * 0.5f;
-        float depletionRate = maxEnergy / (effectiveDuration);
+        float effectiveDuration = delayBeforeSpeedMode + currentUpgrades[2] * 0.5f;
+        float depletionRate = maxEnergy / effectiveDuration;
         float freezeTimeLeft = effectiveDuration;
 
         while (freezeTimeLeft > 0 && currentEnergy > 0)

@@ -72,7 +72,6 @@ public class EnemyController : MonoBehaviour
                 }
 
                 // SMOOTH TURNING
-                float speed = rb.velocity.magnitude;
                 float angle = Vector2.Angle(rb.velocity, directionToPlayer);
                 float dynamicAcceleration = Mathf.Lerp(accelerationTime, 0.1f, angle / 180);
 
@@ -152,7 +151,7 @@ public class EnemyController : MonoBehaviour
         for (int i = -maxAttempts; i <= maxAttempts; i++)
         {
             float angle = i * angleIncrement;
-            Vector2 testDirection = (Vector2)(Quaternion.Euler(0, 0, angle) * originalDirection);
+            Vector2 testDirection = Quaternion.Euler(0, 0, angle) * originalDirection;
 
             if (!IsPathBlocked(testDirection))
             {
