@@ -18,12 +18,10 @@ public class DummyController : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D collision)
     {
+        if (collision.gameObject.CompareTag("Enemy"))
         {
-            if (collision.gameObject.CompareTag("Enemy"))
-            {
-                // Return the robot to its original position
-                robot.transform.position = initialRobotPosition;
-            }
+            // Return the robot to its original position
+            robot.transform.position = initialRobotPosition;
         }
     }
 }
