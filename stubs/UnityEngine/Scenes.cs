@@ -120,9 +120,3 @@ namespace UnityEngine
         public bool allowSceneActivation = true;
     }
 }
-
-namespace UnityEngine.PlayerLoop
-{
-    // The player loop's phases; the stand-in runs them in Host.
-    public struct Initialization { }
-}
